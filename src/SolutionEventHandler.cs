@@ -164,7 +164,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
                                 // The raw text values are passed through. A null return is tallied
                                 // as skipped, and any exception is tallied as failed.
-                                result = Packager.Packager.CreatePackage(Common.Instance.ProjectArguments.ExtensionName.Value, new Guid(Common.Instance.ProjectArguments.ProductCode.Value), Common.Instance.ProjectArguments.SourceFolder.Value, Common.Instance.ProjectArguments.DestinationFolder.Value);
+                                result = DalraBex.Extensions.Packager.Packager.CreatePackage(Common.Instance.ProjectArguments.ExtensionName.Value, new Guid(Common.Instance.ProjectArguments.ProductCode.Value), Common.Instance.ProjectArguments.SourceFolder.Value, Common.Instance.ProjectArguments.DestinationFolder.Value);
 
                                 if (result == null)
                                 {
@@ -188,7 +188,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
                                             // Process.Start on a folder path opens the folder
                                             // through the shell.
-                                            Process.Start(Common.Instance.ProjectArguments.DestinationFolder.Value);
+                                            System.Diagnostics.Process.Start(Common.Instance.ProjectArguments.DestinationFolder.Value);
                                         }
                                     }
                                     catch (Exception exception)
@@ -208,7 +208,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
                                             // Starts the new .otex through the shell, so the
                                             // handler registered for that file extension runs it.
-                                            Process.Start(Common.Instance.ProjectArguments.DestinationFolder.Value + "\\" + Common.Instance.ProjectArguments.ExtensionName.Value + ".otex");
+                                            System.Diagnostics.Process.Start(Common.Instance.ProjectArguments.DestinationFolder.Value + "\\" + Common.Instance.ProjectArguments.ExtensionName.Value + ".otex");
                                         }
                                     }
                                     catch (Exception exception)

@@ -191,9 +191,13 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                                         });
                 try
                 {
-                    return ((ProxyDomain)tempDomain.CreateInstanceAndUnwrap(typeof(ProxyDomain).Assembly.FullName,
-                                                                    typeof(ProxyDomain).FullName))
-                                .HasAddinAttribute(fileDll);
+                    ProxyDomain proxy = (ProxyDomain)tempDomain.CreateInstanceAndUnwrap(typeof(ProxyDomain).Assembly.FullName,
+                                                                    typeof(ProxyDomain).FullName);
+                    bool found = proxy.HasAddinAttribute(fileDll);
+                    // The loader failures were recorded in the temporary domain's Common; copy them here.
+                    Common.Instance.LoaderExceptionsThrown = proxy.LoaderExceptionsThrown;
+                    Common.Instance.LoaderExceptions.AddRange(proxy.LoaderExceptions);
+                    return found;
                 }
                 catch (Exception) { return false; }
                 finally { AppDomain.Unload(tempDomain); }

@@ -39,6 +39,12 @@ namespace DalraBex.Extensions.VisualStudio.Packager
         }
 
         /// <summary>
+        /// What HasType recorded in this domain's Common, read back by the caller's domain.
+        /// </summary>
+        public bool LoaderExceptionsThrown => Common.Instance.LoaderExceptionsThrown;
+        public Exception[] LoaderExceptions => Common.Instance.LoaderExceptions.ToArray();
+
+        /// <summary>
         /// Find a type in an assembly
         /// </summary>
         /// <param name="dll">Assembly to find</param>

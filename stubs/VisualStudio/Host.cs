@@ -166,13 +166,6 @@ namespace VisualStudio
             return hr;
         }
 
-        // SAsyncServiceProvider
-        public IVsTask QueryServiceAsync(ref Guid guidService)
-        {
-            services.TryGetValue(guidService, out object service);
-            return VsTask.Of(Task.FromResult(service), uiScheduler);
-        }
-
         // SDTE
         public Solution Solution => Stand.Of<Solution>(new SolutionStand(this), typeof(_Solution));
 
@@ -213,10 +206,8 @@ namespace VisualStudio
         private readonly Host host;
         public SolutionStand(Host host) { this.host = host; }
         public EnvDTE.Projects Projects => Stand.Of<EnvDTE.Projects>(this);
-        public int Count => host.Projects.Count;
         public System.Collections.IEnumerator GetEnumerator() => host.Projects.Select(p => p.Proxy).ToList().GetEnumerator();
         public SolutionBuild SolutionBuild => Stand.Of<SolutionBuild>(this);
-        public void Build(bool waitForBuildToFinish) => host.BuildSolution();
 
         public void BuildProject(string solutionConfiguration, string projectUniqueName, bool waitForBuildToFinish)
         {

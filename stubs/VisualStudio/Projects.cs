@@ -49,7 +49,6 @@ namespace VisualStudio
         public Project Proxy { get; }
         public string Name { get; }
         public string UniqueName { get; }
-        public string FullName => UniqueName;
         public string Configuration => "Debug";
         public string OutputPath { get; }
         public List<string> References { get; }
@@ -62,7 +61,6 @@ namespace VisualStudio
         public ConfigurationManager ConfigurationManager => Stand.Of<ConfigurationManager>(new ConfigurationStand(this));
 
         // ProjectItems
-        public int Count => items.Count;
         public IEnumerator GetEnumerator() => items.ToList().GetEnumerator();
 
         public ProjectItem AddFromFile(string fileName)
@@ -106,7 +104,6 @@ namespace VisualStudio
             private readonly ProjectStand project;
             public VSProjectStand(ProjectStand project) { this.project = project; }
             public References References => Stand.Of<References>(this);
-            public int Count => project.References.Count;
             public IEnumerator GetEnumerator() => project.References.Select(n => Stand.Of<Reference>(new Named(n))).GetEnumerator();
         }
 

@@ -29,27 +29,16 @@ namespace VisualStudio
         }
 
         public bool IsCompleted => Task.IsCompleted;
-        public bool IsFaulted => Task.IsFaulted;
-        public bool IsCanceled => Task.IsCanceled;
         public CancellationToken CancellationToken => CancellationToken.None;
         public object GetResult() => Task.GetAwaiter().GetResult();
-        public void Wait() => Task.Wait();
-        public bool WaitEx(int millisecondsTimeout, uint options) => Task.Wait(millisecondsTimeout);
 
-        public IVsTask ContinueWith(uint context, IVsTaskBody body) => ContinueWithEx(context, 0, body, null);
-
-        public IVsTask ContinueWithEx(uint context, uint options, IVsTaskBody body, object asyncState)
-        {
-            return Then(Task, context, body, new[] { Proxy }, ui);
-        }
-
-        /// <summary>Runs body in the given context once parent is done.</summary>
-        public static IVsTask Then(Task parent, uint context, IVsTaskBody body, IVsTask[] parents, TaskScheduler ui)
+        /// <summary>Runs body in the given context once this task is done.</summary>
+        public IVsTask ContinueWith(uint context, IVsTaskBody body)
         {
             VsTask next = new VsTask(ui);
-            next.Task = parent.ContinueWith(_ =>
+            next.Task = Task.ContinueWith(_ =>
             {
-                body.DoWork(next.Proxy, (uint)parents.Length, parents, out object result);
+                body.DoWork(next.Proxy, 1, new[] { Proxy }, out object result);
                 return result;
             }, CancellationToken.None, TaskContinuationOptions.None, Scheduler(context, ui));
             return next.Proxy;
@@ -80,7 +69,6 @@ namespace VisualStudio
 
         public IVsTask Task { get; }
         public void SetResult(object result) => source.TrySetResult(result);
-        public void SetCanceled() => source.TrySetCanceled();
         public void SetFaulted(int hr) => source.TrySetException(Marshal.GetExceptionForHR(hr));
     }
 
@@ -98,18 +86,6 @@ namespace VisualStudio
 
         public object GetAsyncTaskContext() => context;
         public object GetTaskScheduler(uint runContext) => VsTask.Scheduler(runContext, ui);
-        public IVsTaskCompletionSource CreateTaskCompletionSource() => Source();
-        public IVsTaskCompletionSource CreateTaskCompletionSourceEx(uint options, object asyncState) => Source();
-        public IVsTask CreateTask(uint runContext, IVsTaskBody body) => CreateTaskEx(runContext, 0, body, null);
-
-        public IVsTask CreateTaskEx(uint runContext, uint options, IVsTaskBody body, object asyncState)
-        {
-            return VsTask.Then(System.Threading.Tasks.Task.CompletedTask, runContext, body, new IVsTask[0], ui);
-        }
-
-        private IVsTaskCompletionSource Source()
-        {
-            return Stand.Of<IVsTaskCompletionSource>(new VsTaskSource(ui));
-        }
+        public IVsTaskCompletionSource CreateTaskCompletionSource() => Stand.Of<IVsTaskCompletionSource>(new VsTaskSource(ui));
     }
 }

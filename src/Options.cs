@@ -187,13 +187,14 @@ namespace DalraBex.Extensions.VisualStudio.Packager
         }
 
         /// <summary>
-        /// Records every missing or empty entry in AbsentElements for Default to fill. Names are
-        /// only ever appended, so repeated calls on one instance can list a name twice.
+        /// Records every missing or empty entry in AbsentElements for Default to fill, dropping
+        /// those of an earlier call.
         /// </summary>
         private bool IsValid()
         {
             ThreadHelper.ThrowIfNotOnUIThread();
 
+            AbsentElements.Clear();
             XDocument xml = null;
 
             if (Exists()) { xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), "otex.config")); }

@@ -45,7 +45,15 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
             Assert.Equal(project.Proxy.Properties.Item("AssemblyGuid").Value, Read(folder, "Arguments", "ProductCode").Value);
             Assert.Equal(autoBuild.ToString(), Read(folder, "Settings", "AutoBuild").Value, true);
             Assert.All(new[] { "AutoOverwrite", "AutoOpen", "AutoRun" }, s => Assert.Equal("false", Read(folder, "Settings", s).Value));
-            Vs.Invoke(() => Assert.Equal(autoBuild, Common.Instance.ProjectOptions.AutoBuild));
+            Vs.Invoke(() =>
+            {
+                Assert.Equal(autoBuild, Common.Instance.ProjectOptions.AutoBuild);
+                // After the repair a saved switch survives the next Load of the same settings.
+                Common.Instance.ProjectOptions.AutoOpen = true;
+                Common.Instance.ProjectOptions.Save();
+                Common.Instance.ProjectOptions.Load();
+                Assert.True(Common.Instance.ProjectOptions.AutoOpen);
+            });
         }
 
         [Fact]

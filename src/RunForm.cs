@@ -56,9 +56,9 @@ namespace DalraBex.Extensions.VisualStudio.Packager
             bool isValid = true;
             try
             {
-                // This checks the length of the raw text before trimming. SaveArgumentsToProject
-                // stores the trimmed value.
-                if (tbExtensionName.Text.Length < 3)
+                // This checks the length of the trimmed text, the value SaveArgumentsToProject
+                // stores.
+                if (tbExtensionName.Text.Trim().Length < 3)
                 {
                     tbExtensionName.BackColor = ErrorColor;
                     ttMain.SetToolTip(tbExtensionName, string.Format("Name can not be fewer than 3 characters in length"));
@@ -101,10 +101,9 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     ttMain.SetToolTip(tbProductCode, string.Empty);
                 }
 
-                btnRun.Enabled = btnApply.Enabled = isValid;
-                // This overwrites the value set just above. Run's enabled state ends up depending
-                // only on AssemblyError, and Apply keeps the validity result.
-                btnRun.Enabled = !AssemblyError;
+                // Both buttons follow the result returned below, so neither is enabled while it
+                // would do nothing.
+                btnRun.Enabled = btnApply.Enabled = isValid && !AssemblyError;
             }
             catch
             {
@@ -202,8 +201,9 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     {
                         // This path must match the file Package writes: destination folder,
                         // extension name, ".otex". File.Delete does not throw when the file is
-                        // absent, so a first run passes through.
-                        File.Delete(Common.Instance.ProjectArguments.DestinationFolder.Value + "\\" + Common.Instance.ProjectArguments.ExtensionName.Value + ".otex");
+                        // absent, and a missing folder is skipped, so a first run passes through.
+                        if (Directory.Exists(Common.Instance.ProjectArguments.DestinationFolder.Value))
+                            File.Delete(Common.Instance.ProjectArguments.DestinationFolder.Value + "\\" + Common.Instance.ProjectArguments.ExtensionName.Value + ".otex");
                     }
                     catch (Exception ex)
                     {

@@ -24,11 +24,17 @@ namespace DalraBex.Extensions.VisualStudio.Packager
             if (project != null)
             {
                 Common.Instance.IgnoreProjectSpecificOptions = ignoreOptions;
-                Common.Instance.Solution.SolutionBuild.BuildProject(project.ConfigurationName(),
-                                                                    project.UniqueName, true);
-                // now that we're done, reset this to the default so that we don't
-                // cause any unexpected behavior
-                Common.Instance.IgnoreProjectSpecificOptions = false;
+                try
+                {
+                    Common.Instance.Solution.SolutionBuild.BuildProject(project.ConfigurationName(),
+                                                                        project.UniqueName, true);
+                }
+                finally
+                {
+                    // now that we're done, even when the build threw, reset this to the default so
+                    // that we don't cause any unexpected behavior
+                    Common.Instance.IgnoreProjectSpecificOptions = false;
+                }
             }
         }
 
@@ -234,7 +240,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                 return null;
             }
             foreach (Type t in types)
-                if (t.IsPublic && t.Attributes != TypeAttributes.Abstract)
+                if (t.IsPublic && !t.IsAbstract)
                     if (t.BaseType?.FullName == baseType?.FullName)
                         return t;
             return null;

@@ -73,7 +73,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                 return null;
             }
             foreach (Type t in types)
-                if (t.IsPublic && t.Attributes != TypeAttributes.Abstract)
+                if (t.IsPublic && !t.IsAbstract)
                     if (t.BaseType?.FullName == baseType?.FullName)
                         return t;
             return null;

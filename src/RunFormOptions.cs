@@ -89,7 +89,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
         /// Bound to the Cancel button; it closes without calling SaveOptions, so the shared options
         /// stay as loaded.
         /// </summary>
-        void button1_Click(object sender, System.EventArgs e)
+        void btnCancel_Click(object sender, System.EventArgs e)
         {
             Close();
         }
@@ -162,7 +162,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
             this.btnCancel.TabIndex = 4;
             this.btnCancel.Text = "Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
-            this.btnCancel.Click += new System.EventHandler(this.button1_Click);
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
             // chkAutoBuild
             // 

@@ -7,7 +7,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
     /// Scaling uses Globals.DPIScalingFactor, which must be set before use; at 0 the bitmap would
     /// be created with zero size, which throws.
     /// </summary>
-    public static class HighDPISupport1
+    public static class HighDPISupport
     {
         /// <summary>
         /// Resizes the current image to fit well in High DPI Displays

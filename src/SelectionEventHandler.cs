@@ -38,22 +38,22 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     // apply to the newly selected project.
                     Common.Instance.UpdateProjectSelection(project);
 
-                    var MenuItem = ((System.ComponentModel.Design.MenuCommandService)RunCommand.Instance.CommandService).FindCommand(Globals.RunCommandID);
+                    var menuItem = RunCommand.Instance.CommandService.FindCommand(Globals.RunCommandID);
 
                     if (Common.Instance.Project.IsClassLibrary())
                     {
                         if (Common.Instance.Project.HasDalraBexSDK())
                         {
-                            MenuItem.Visible = true;
+                            menuItem.Visible = true;
                         }
                         else
                         {
-                            MenuItem.Visible = false;
+                            menuItem.Visible = false;
                         }
                     }
                     else
                     {
-                        MenuItem.Visible = false;
+                        menuItem.Visible = false;
                     }
                 }
             }

@@ -43,7 +43,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
             // Solution.Projects yields the top-level projects; ToList copies them into a list at
             // the moment the build begins.
-            Projects = ((EnvDTE._Solution)Common.Instance.Package.DTE.Solution).Projects.Cast<Project>().ToList();
+            Projects = Common.Instance.Package.DTE.Solution.Projects.Cast<Project>().ToList();
 
             // Reset for each build so a failure from an earlier build does not carry over; Done
             // sets it again if this build fails.

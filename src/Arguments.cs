@@ -109,7 +109,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
             XDocument doc = XDocument.Load(Common.Instance.Project.FullPath() + Globals.XMLFileName);
             // A missing node or an empty value both count as invalid.
-            if (string.IsNullOrEmpty(doc.Root.Element(ArgsNodeName)?.Element("ExtensionName")?.Value)) return false;
+            if (string.IsNullOrEmpty(doc.Root.Element(ArgsNodeName)?.Element(Globals.ExtensionNamePropertyName)?.Value)) return false;
             if (string.IsNullOrEmpty(doc.Root.Element(ArgsNodeName)?.Element(Globals.ProductCodePropertyName)?.Value)) return false;
 
             return true;

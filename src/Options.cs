@@ -50,7 +50,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
             // FullPath() is joined straight to the file name, so it must end with a path separator
             // for the file to land inside the project folder.
-            XDocument xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), "otex.config"));
+            XDocument xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), Globals.XMLFileName));
 
             // TryParse writes false into the field when the text is null or not a boolean, so an
             // unreadable entry also resets a value set earlier.
@@ -85,7 +85,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
             if (!Exists() || IsValid() == false) { Default(); }
 
-            XDocument xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), "otex.config"));
+            XDocument xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), Globals.XMLFileName));
 
             xml.Root.Element(OptionsNodeName).ReplaceAll(
                     new XElement("AutoBuild", AutoBuild),
@@ -94,19 +94,19 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     new XElement("AutoRun", AutoRun)
                 );
 
-            xml.Save(String.Concat(Common.Instance.Project.FullPath(), "otex.config"));
+            xml.Save(String.Concat(Common.Instance.Project.FullPath(), Globals.XMLFileName));
 
             // Adds the file to the project only once; a match on the item name is taken as already
             // included.
-            foreach (ProjectItem pI in Common.Instance.Project.ProjectItems)
+            foreach (ProjectItem item in Common.Instance.Project.ProjectItems)
             {
-                if (pI.Name.Equals("otex.config"))
+                if (item.Name.Equals(Globals.XMLFileName))
                 {
                     return;
                 }
             }
 
-            Common.Instance.Project.ProjectItems.AddFromFile(Common.Instance.Project.FullPath() + "otex.config");
+            Common.Instance.Project.ProjectItems.AddFromFile(Common.Instance.Project.FullPath() + Globals.XMLFileName);
         }
 
         /// <summary>
@@ -121,10 +121,10 @@ namespace DalraBex.Extensions.VisualStudio.Packager
 
             if(Exists())
             {
-                xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), "otex.config"));
+                xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), Globals.XMLFileName));
             } else
             {
-                xml = new XDocument(new XElement("DalraBexExtension"));
+                xml = new XDocument(new XElement(Globals.XMLRootName));
             }
 
             if (xml.Root.Element(OptionsNodeName) != null)
@@ -183,7 +183,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     );
             }
 
-            xml.Save(String.Concat(Common.Instance.Project.FullPath(), "otex.config"));
+            xml.Save(String.Concat(Common.Instance.Project.FullPath(), Globals.XMLFileName));
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
             AbsentElements.Clear();
             XDocument xml = null;
 
-            if (Exists()) { xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), "otex.config")); }
+            if (Exists()) { xml = XDocument.Load(String.Concat(Common.Instance.Project.FullPath(), Globals.XMLFileName)); }
             else { return false; }
 
             if (String.IsNullOrEmpty(xml.Root.Element(OptionsNodeName)?.Element("AutoBuild")?.Value)) { AbsentElements.Add("AutoBuild"); }
@@ -213,7 +213,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
         {
             ThreadHelper.ThrowIfNotOnUIThread();
 
-            return File.Exists(String.Concat(Common.Instance.Project.FullPath(), "otex.config"));
+            return File.Exists(String.Concat(Common.Instance.Project.FullPath(), Globals.XMLFileName));
         }
     }
 }

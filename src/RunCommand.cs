@@ -85,7 +85,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                 {
                     System.Windows.Forms.MessageBox.Show(
                             Common.Instance.Project.Name + " must compile and output as a class library (.dll) in order to be packaged by the DalraBex Extension Packager.",
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             System.Windows.Forms.MessageBoxButtons.OK,
                             System.Windows.Forms.MessageBoxIcon.Exclamation
                         );
@@ -97,7 +97,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                 {
                     System.Windows.Forms.MessageBox.Show(
                             Common.Instance.Project.Name + " must reference the DalraBex SDK (DalraBex.Extensions.SDK.dll) in order to be packaged by the DalraBex Extension Packager.",
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             System.Windows.Forms.MessageBoxButtons.OK,
                             System.Windows.Forms.MessageBoxIcon.Exclamation
                         );
@@ -119,7 +119,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     System.Windows.Forms.MessageBox.Show(
                             "An exception occurred while attempting to package " + Common.Instance.Project.Name + "." + Environment.NewLine + Environment.NewLine +
                             "Details: " + ex.Message,
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             System.Windows.Forms.MessageBoxButtons.OK,
                             System.Windows.Forms.MessageBoxIcon.Error
                         );

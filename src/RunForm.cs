@@ -28,7 +28,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
             ThreadHelper.ThrowIfNotOnUIThread();
             InitializeComponent();
             this.Font = Globals.AppFont;
-            this.Text = "DalraBex Extension Packager for Visual Studio";
+            this.Text = Globals.AppName;
             using (Graphics g = this.CreateGraphics())
             {
                 // Images are scaled against the 96 DPI baseline. At 120 DPI the factor is 1.25, so
@@ -61,7 +61,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                 if (tbExtensionName.Text.Trim().Length < 3)
                 {
                     tbExtensionName.BackColor = ErrorColor;
-                    ttMain.SetToolTip(tbExtensionName, string.Format("Name can not be fewer than 3 characters in length"));
+                    ttMain.SetToolTip(tbExtensionName, "Name can not be fewer than 3 characters in length");
                     isValid = false;
                 }
                 else if (tbExtensionName.Text.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
@@ -87,11 +87,11 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     tbProductCode.BackColor = ErrorColor;
                     if (parsed && g == Guid.Empty)
                     {
-                        ttMain.SetToolTip(tbProductCode, string.Format("Product code can not consist of only zeros"));
+                        ttMain.SetToolTip(tbProductCode, "Product code can not consist of only zeros");
                     }
                     else
                     {
-                        ttMain.SetToolTip(tbProductCode, string.Format("Must match the format 'XXXXXXXX-XXXX-XXXX-XXXX-XXXXXXXXXXXX'"));
+                        ttMain.SetToolTip(tbProductCode, "Must match the format 'XXXXXXXX-XXXX-XXXX-XXXX-XXXXXXXXXXXX'");
                     }
                     isValid = false;
                 }
@@ -109,12 +109,12 @@ namespace DalraBex.Extensions.VisualStudio.Packager
             {
                 // Any exception while validating counts as invalid input. In that case the button
                 // states are left as they were.
-                return isValid = false;
+                return false;
             }
             // Once the assembly check in RunForm_Shown has failed, this returns false even when
             // both fields are valid. Apply and Run therefore never save or package while
             // AssemblyError is set.
-            return isValid ? !AssemblyError : isValid;
+            return isValid && !AssemblyError;
         }
 
         private void SaveArgumentsToProject()
@@ -211,7 +211,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                             "Failed to remove existing DalraBex Extension package for " + Common.Instance.Project.Name +
                             ". Ensure package file is not being accessed by another process and try again." +
                             Environment.NewLine + Environment.NewLine + "Details: " + ex.Message,
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Error);
 
@@ -243,7 +243,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                         MessageBox.Show(
                             "An exception occurred while attempting to package " + Common.Instance.Project.Name + "." +
                             Environment.NewLine + Environment.NewLine + "Details: " + ex.Message,
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Error);
 
@@ -271,7 +271,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                             Environment.NewLine +
                             Environment.NewLine +
                             "\"" + info.Destination + "\"",
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Information,
                             MessageBoxDefaultButton.Button1);
@@ -294,7 +294,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                                 MessageBox.Show(
                                     "Failed to open the " + Common.Instance.Project.Name + " project output directory." +
                                     Environment.NewLine + Environment.NewLine + "Details: " + ex.Message,
-                                    "DalraBex Extension Packager for Visual Studio",
+                                    Globals.AppName,
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Error);
 
@@ -319,7 +319,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                                 MessageBox.Show(
                                     "Failed to open the " + Common.Instance.Project.Name + " project's .otex file." +
                                     Environment.NewLine + Environment.NewLine + "Details: " + ex.Message,
-                                    "DalraBex Extension Packager for Visual Studio",
+                                    Globals.AppName,
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Error);
 
@@ -341,7 +341,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     prgStatus.Value = prgStatus.Maximum;
                     MessageBox.Show(
                         "The most recent build for " + Common.Instance.Project.Name + " has failed. The project can not be packaged. Resolve all compilation errors and try again.",
-                        "DalraBex Extension Packager for Visual Studio",
+                        Globals.AppName,
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Error);
                 }
@@ -366,7 +366,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
             ThreadHelper.ThrowIfNotOnUIThread();
             if (MessageBox.Show(
                           @"Are you sure you want to reset all of the arguments to their default values?",
-                          "DalraBex Extension Packager for Visual Studio",
+                          Globals.AppName,
                           MessageBoxButtons.YesNo,
                           MessageBoxIcon.Exclamation) == DialogResult.Yes)
             {
@@ -414,7 +414,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                 if (Common.Instance.LoaderExceptionsThrown)
                 {
                     sb.AppendFormat("The {0} assembly (class library .dll file) failed to load, and its types could not be examined by the {1}.",
-                        Common.Instance.Project.Name, "DalraBex Extension Packager for Visual Studio").AppendLine().AppendLine();
+                        Common.Instance.Project.Name, Globals.AppName).AppendLine().AppendLine();
                     sb.AppendLine("As a result, a class that inherits from IndependentView, TrackingView, or BillingView and is decorated with System.AddIn.AddInAttribute could not be found.").AppendLine();
                     // LoaderExceptionsThrown can be true with an empty list. In that case only the
                     // general explanation is shown.
@@ -444,7 +444,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     sb.Append("For more information, refer to 'DalraBex Extensions' -> 'Build an Extension' within the DalraBex SDK documentation.");
 
                     MessageBox.Show(sb.ToString(),
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Error);
                 }
@@ -453,7 +453,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager
                     MessageBox.Show("Output directory for " + Common.Instance.Project.Name +
                         " must contain an assembly (class library .dll file) containing a class that inherits IndependentView, TrackingView, or BillingView and is decorated with System.AddIn.AddInAttribute. " +
                         "\n\nModify your project to include this missing information, build your project, then try again.\n\nFor more information, refer to 'DalraBex Extensions' -> 'Build an Extension' within the DalraBex SDK documentation.",
-                            "DalraBex Extension Packager for Visual Studio",
+                            Globals.AppName,
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Error);
                 }

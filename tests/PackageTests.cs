@@ -12,7 +12,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
     public class PackageTests
     {
         [Fact]
-        public void J1_Load_AttachesTheHandlersAndRegistersTheRunCommand()
+        public void Load_AttachesTheHandlersAndRegistersTheRunCommand()
         {
             Vs.Invoke(() =>
             {
@@ -25,7 +25,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J2_Select_KeepsAPlugInProjectWithItsSettingsAndShowsTheCommand()
+        public void Select_KeepsAPlugInProjectWithItsSettingsAndShowsTheCommand()
         {
             string folder = Create("Selected");
             Config(folder, "<Arguments><ExtensionName>Chosen</ExtensionName><ProductCode>11111111-2222-3333-4444-555555555555</ProductCode></Arguments>" + Settings(autoBuild: true));
@@ -43,7 +43,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J3_RunCommand_OpensTheDialogForTheSelectedProject()
+        public void RunCommand_OpensTheDialogForTheSelectedProject()
         {
             Open(Copy("Command"));
 
@@ -51,7 +51,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J4_DialogFields_ShowTheSettingsCheckEachKeystrokeAndApplySaves()
+        public void DialogFields_ShowTheSettingsCheckEachKeystrokeAndApplySaves()
         {
             string folder = Copy("Fields");
             ProjectStand project = Open(folder);
@@ -75,7 +75,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J5_AddInCheck_ShowsTheLoaderExceptionsAndDisablesRun()
+        public void AddInCheck_ShowsTheLoaderExceptionsAndDisablesRun()
         {
             Create("Missing", "public class Missing { }", sdk: false, addIn: false);
             string folder = Build("Broken", AddIn + " public class Helper : Missing { }", "<ProjectReference Include=\"../Missing/Missing.csproj\" />");
@@ -93,7 +93,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J6_Run_BuildsAndWritesThePackageThenCloses()
+        public void Run_BuildsAndWritesThePackageThenCloses()
         {
             string folder = Copy("Packaged");
             Open(folder);
@@ -110,7 +110,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J6_Run_ReportsAFailedBuildAndStaysOpen()
+        public void Run_ReportsAFailedBuildAndStaysOpen()
         {
             string folder = Copy("Failing");
             File.WriteAllText(Path.Combine(folder, "Error.cs"), "this is not C#");
@@ -127,7 +127,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J7_Options_SaveWritesTheSwitchesAndCancelDropsTheEdits()
+        public void Options_SaveWritesTheSwitchesAndCancelDropsTheEdits()
         {
             string folder = Copy("Switches");
             Open(folder);
@@ -144,7 +144,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
 
         [Fact]
-        public void J8_SolutionBuild_PackagesEachAutoBuildProjectAndTallies()
+        public void SolutionBuild_PackagesEachAutoBuildProjectAndTallies()
         {
             string folder = Copy("OnBuild");
             Config(folder, Settings(autoBuild: true));

@@ -11,7 +11,7 @@ using static DalraBex.Extensions.VisualStudio.Packager.Tests.Plugins;
 
 namespace DalraBex.Extensions.VisualStudio.Packager.Tests
 {
-    /// <summary>otex.config (J9): Arguments and Options create, repair and round-trip the file.</summary>
+    /// <summary>otex.config: Arguments and Options create, repair and round-trip the file.</summary>
     public class SettingsFileTests
     {
         private static XElement Read(string folder, string element, string name)
@@ -88,7 +88,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
     }
 
-    /// <summary>The dialog's field checks (J4), on every keystroke.</summary>
+    /// <summary>The dialog's field checks, on every keystroke.</summary>
     public class FieldCheckTests
     {
         [Theory]
@@ -120,7 +120,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
     }
 
-    /// <summary>The add-in check (J5) that the dialog and packaging on build rest on.</summary>
+    /// <summary>The add-in check that the dialog and packaging on build rest on.</summary>
     public class AddInCheckTests
     {
         private static bool HasAddIn()
@@ -165,7 +165,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
     }
 
-    /// <summary>Packaging after a solution build (J8): each check, overwrite and the builds that package nothing.</summary>
+    /// <summary>Packaging after a solution build: each check, overwrite and the builds that package nothing.</summary>
     public class PackagingOnBuildTests
     {
         /// <summary>Raises a solution build's events, as the build manager does; gives what the Build pane got.</summary>
@@ -247,7 +247,7 @@ namespace DalraBex.Extensions.VisualStudio.Packager.Tests
         }
     }
 
-    /// <summary>Project selection (J2): a project that cannot be packaged hides the Run command.</summary>
+    /// <summary>Project selection: a project that cannot be packaged hides the Run command.</summary>
     public class SelectionTests
     {
         [Theory]
